@@ -1,0 +1,3 @@
+namespace PubgCompanion.Core.Services
+{
+}

@@ -1,0 +1,10 @@
+namespace PubgCompanion.Core.Services
+{
+    public interface IAppResourceService
+    {
+        /// <summary>
+        /// Looks up a localized string by resource name.
+        /// </summary>
+        string GetString(string name);
+    }
+}
