@@ -95,8 +95,6 @@ namespace PubgCompanion.Core.Controls
 					case Device.Android:
 						paddings = new Thickness(17, 0, 5, 0);
 						break;
-					case Device.WinPhone:
-					case Device.WinRT:
 					case Device.UWP:
 						paddings = new Thickness(0, 0, 5, 0);
 						break;

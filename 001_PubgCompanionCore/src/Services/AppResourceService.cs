@@ -1,6 +1,5 @@
 namespace PubgCompanion.Core.Services
 {
-    using PubgCompanion.Core.Model.App;
     using PubgCompanion.Core.Resources;
 
     public class AppResourceService : IAppResourceService

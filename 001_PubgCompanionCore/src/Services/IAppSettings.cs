@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using PubgCompanion.Core.Model;
-using PubgCompanion.Core.Model.Json;
 
 namespace PubgCompanion.Core.Services
 {

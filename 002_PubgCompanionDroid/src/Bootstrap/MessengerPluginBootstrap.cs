@@ -1,4 +1,3 @@
-using PubgCompanion.Core.Infrastructure.Integration;
 using MvvmCross.Platform.Plugins;
 
 namespace PubgCompanion.Droid.Bootstrap

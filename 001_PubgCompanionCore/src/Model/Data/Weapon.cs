@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Newtonsoft.Json;
-using PubgCompanion.Core.Model.Search;
 using SQLite;
 
 namespace PubgCompanion.Core.Model.Data

@@ -1,0 +1,8 @@
+using PubgCompanion.Core.Model.Data;
+
+namespace PubgCompanion.Core.Repositories
+{
+	public interface IAmmunitionDatabaseRepository : IDatabaseRepository<Ammunition>
+	{
+	}
+}
