@@ -33,7 +33,7 @@ namespace PubgCompanion.Core.Controls
             Mvx.Resolve<IMvxMessenger>().Subscribe<AppEvent>((e) =>
             {
                 // Only collapses the view, and never grows it back if the unlock is later revoked.
-                if (e.Event == AppEventType.UpdatedPurchases && appSettings.UnlockApp)
+                if (e.Event == AppEvent.OccuredEvent.UnlockApp && appSettings.UnlockApp)
                 {
                     HeightRequest = 0;
                     // Forces a relayout so the freed space is given to siblings at once.
@@ -45,6 +45,11 @@ namespace PubgCompanion.Core.Controls
         #endregion
 
         #region Public Properties
+
+        /// <summary>
+        /// The ad unit id of the banner.
+        /// </summary>
+        public const string _AdMobBannerKey = "<admob-banner-ad-unit-id>";
 
         public string AdSize
         {
@@ -90,7 +95,7 @@ namespace PubgCompanion.Core.Controls
         /// Read from the resources when the control is constructed, in the culture active at that
         /// moment.
         /// </summary>
-        private string _loadingMessage = Resources.AppResources.LoadingAds_Text;
+        private string _loadingMessage = PubgCompanion.Core.Resources.AppResources.LoadingAds_Text;
         private string _adSize;
 
         #endregion

@@ -30,7 +30,7 @@ namespace PubgCompanion.Core.Pages
             // token; a weak one could be collected and the purchase event missed.
             Mvx.Resolve<IMvxMessenger>().Subscribe<AppEvent>(e =>
             {
-                if (e.Event == AppEvent.EventType.InAppPurchased)
+                if (e.Event == AppEvent.OccuredEvent.UnlockApp)
                 {
                     if (Mvx.Resolve<IAppSettings>().UnlockApp)
                     {

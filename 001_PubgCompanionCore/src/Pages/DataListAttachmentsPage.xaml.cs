@@ -30,7 +30,7 @@ namespace PubgCompanion.Core.Pages
             {
                 // The setting is checked again, so an unlock event only redraws margins when
                 // UnlockApp is already true.
-                if (e.Event == AppEventType.AppUnlocked && Mvx.Resolve<IAppSettings>().UnlockApp)
+                if (e.Event == AppEvent.OccuredEvent.UnlockApp && Mvx.Resolve<IAppSettings>().UnlockApp)
                 {
                     UpdateSafeAreaMargins(deviceInfo);
                 }

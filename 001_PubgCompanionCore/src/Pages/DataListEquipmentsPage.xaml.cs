@@ -26,7 +26,7 @@ namespace PubgCompanion.Core.Pages
             {
                 // Margins are refreshed only on an Authorized event while the app is unlocked; in
                 // that state the ad banner margin is skipped.
-                if (e.Event != AppEventType.Authorized || !Mvx.Resolve<IAppSettings>().UnlockApp)
+                if (e.Event != AppEvent.OccuredEvent.UnlockApp || !Mvx.Resolve<IAppSettings>().UnlockApp)
                     return;
 
                 UpdateSafeAreaMargins(deviceInfo);

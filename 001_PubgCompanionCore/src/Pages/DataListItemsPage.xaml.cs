@@ -11,9 +11,7 @@ using PubgCompanion.Core.Model.Messages;
 
 namespace PubgCompanion.Core.Pages
 {
-    [MvxTabbedPagePresentationAttribute(
-        TabbedPosition = TabbedPosition.Tab,
-        WrapInNavigationPage = false)]
+    [MvxTabbedPagePresentation(TabbedPosition.Tab, WrapInNavigationPage = false)]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DataListItemsPage : MvxContentPage<DataListItemsViewModel>
     {
@@ -27,7 +25,7 @@ namespace PubgCompanion.Core.Pages
             // margins are redone only once the purchase has actually unlocked the app.
             Mvx.Resolve<IMvxMessenger>().Subscribe<AppEvent>((e) =>
             {
-                if (e.Event == AppEvents.InAppPurchaseSuccessful && Mvx.Resolve<IAppSettings>().UnlockApp)
+                if (e.Event == AppEvent.OccuredEvent.UnlockApp && Mvx.Resolve<IAppSettings>().UnlockApp)
                     UpdateSafeAreaMargins(deviceInfo);
             }, MvxReference.Strong);
 

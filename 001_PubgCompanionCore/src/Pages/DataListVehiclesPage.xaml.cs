@@ -27,7 +27,7 @@ namespace PubgCompanion.Core.Pages
 		    {
 		        // Only a purchase that has actually set UnlockApp re-applies margins; other app
 		        // events and failed purchases leave the layout as it is.
-		        if (e.Event == AppEventType.Purchase && Mvx.Resolve<IAppSettings>().UnlockApp)
+		        if (e.Event == AppEvent.OccuredEvent.UnlockApp && Mvx.Resolve<IAppSettings>().UnlockApp)
 		        {
 		            UpdateSafeAreaMargins(deviceInfo);
 		        }

@@ -26,7 +26,7 @@ namespace PubgCompanion.Core.Pages
                 // Re-reads the unlock flag rather than trusting the event alone, so the banner is
                 // moved out of the way only once the setting is actually on. The strong reference
                 // keeps the handler alive for as long as the messenger lives.
-                if (e.Event == AppEvents.AppUnlocked && Mvx.Resolve<IAppSettings>().UnlockApp)
+                if (e.Event == AppEvent.OccuredEvent.UnlockApp && Mvx.Resolve<IAppSettings>().UnlockApp)
                     UpdateSafeAreaMargins(deviceInfo);
             }, MvxReference.Strong);
             deviceInfo.DeviceMarginsChanged += (sender, e) =>

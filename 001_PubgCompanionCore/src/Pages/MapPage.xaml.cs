@@ -46,7 +46,7 @@ namespace PubgCompanion.Core.Pages
                 // must be kept so OnPageDisappearing can release it.
                 _subscriptionToken = _messenger.Subscribe<AppEvent>(appEvent =>
                 {
-                    if(appEvent.Event == EAppEventType.AppUnlocked)
+                    if(appEvent.Event == AppEvent.OccuredEvent.UnlockApp)
                     {
                         // The margins change only when the unlock setting is actually on.
                         if(_appSettings.UnlockApp)

@@ -37,7 +37,7 @@ namespace PubgCompanion.Core.Pages
                 _deviceInfo.DeviceMarginsChanged += OnDeviceMarginsChanged;
                 // A strong reference keeps the lambda alive while subscribed. Margins are redone
                 // only when loaded settings report the app unlocked.
-                _subscriptionToken = _messenger.Subscribe<AppEvent>(appEvent => { if (appEvent.Event == EventType.AppSettingsLoaded && _appSettings.UnlockApp)  UpdateSafeAreaMargins(_deviceInfo); }, MvxReference.Strong);
+                _subscriptionToken = _messenger.Subscribe<AppEvent>(appEvent => { if (appEvent.Event == AppEvent.OccuredEvent.UnlockApp && _appSettings.UnlockApp)  UpdateSafeAreaMargins(_deviceInfo); }, MvxReference.Strong);
                 UpdateSafeAreaMargins(_deviceInfo);
             }
             catch (Exception) { }

@@ -38,13 +38,14 @@ namespace PubgCompanion.Core.ViewModels
         
         private async Task ShowTabViewModels()
         {
-            // Opens the five tab view models in parallel and waits for all of them.
+            // Opens the six tab view models in parallel and waits for all of them.
             await Task.WhenAll(
                 this._navigationService.Navigate<DataListWeaponsViewModel>(),
                 this._navigationService.Navigate<DataListAmmunitionsViewModel>(),
                 this._navigationService.Navigate<DataListAttachmentsViewModel>(),
                 this._navigationService.Navigate<DataListItemsViewModel>(),
-                this._navigationService.Navigate<DataListVehiclesViewModel>());
+                this._navigationService.Navigate<DataListVehiclesViewModel>(),
+                this._navigationService.Navigate<DataListEquipmentsViewModel>());
         }
     }
 }

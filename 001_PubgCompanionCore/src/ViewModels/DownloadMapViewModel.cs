@@ -17,9 +17,10 @@ namespace PubgCompanion.Core.ViewModels {
 	public class DownloadMapViewModel : MvxViewModel<string> {
 		/// <summary>
 		/// Some entries repeat, so a random pick chooses those hosts more often; for example, a
-		/// host listed 3 times out of 7 is picked with a chance of 3/7.
+		/// host listed 3 times out of 7 is picked with a chance of 3/7. The environment variable
+		/// MAP_DOWNLOAD_SERVERS (base URLs separated by ';') replaces the list when it is set.
 		/// </summary>
-		internal static readonly string[] AvailableDownloadServers = new string[] { "https://maps-a.example/pubg-map/", "https://maps-a.example/pubg-map/", "https://maps-a.example/pubg-map/", "https://maps-b.example/pubg-map/", "http://maps-c.example/pubg-map/", "http://maps-c.example/pubg-map/", "http://maps-c.example/pubg-map/" };
+		internal static string[] AvailableDownloadServers => Environment.GetEnvironmentVariable ("MAP_DOWNLOAD_SERVERS")?.Split (new[] { ';' }, StringSplitOptions.RemoveEmptyEntries) ?? new string[] { "https://maps-a.example/pubg-map/", "https://maps-a.example/pubg-map/", "https://maps-a.example/pubg-map/", "https://maps-b.example/pubg-map/", "http://maps-c.example/pubg-map/", "http://maps-c.example/pubg-map/", "http://maps-c.example/pubg-map/" };
 
 		private readonly IMvxMessenger _messenger;
 		private readonly IUserDialogs _userDialogs;

@@ -95,7 +95,7 @@ namespace PubgCompanion.Core.ViewModels
             // real targets. Strong reference keeps the subscription alive with this view model.
             messenger.Subscribe<AppEvent>(e =>
             {
-                if (e.Event == AppEventType.SettingsChanged && Mvx.Resolve<IAppSettings>().UnlockApp)
+                if (e.Event == AppEvent.OccuredEvent.UnlockApp && Mvx.Resolve<IAppSettings>().UnlockApp)
                     BuildMenu();
             }, MvxReference.Strong);
         }
