@@ -1,0 +1,48 @@
+// Stand-in for MvvmCross 5's navigation service and the view presenter interface it hands view models to.
+using System;
+using System.Threading.Tasks;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Views;
+using MvvmCross.Platform;
+
+namespace MvvmCross.Core.Views
+{
+    // Implemented by the Forms presenter (MvvmCross.Forms), registered in Mvx by the Setup.
+    public interface IMvxViewPresenter
+    {
+        Task Show(MvxViewModel viewModel);
+    }
+}
+
+namespace MvvmCross.Core.Navigation
+{
+    public interface IMvxNavigationService
+    {
+        Task Navigate(Type viewModelType);
+        Task Navigate<TViewModel>() where TViewModel : MvxViewModel;
+        Task Navigate<TViewModel, TParameter>(TParameter param) where TViewModel : MvxViewModel<TParameter>;
+    }
+
+    // Builds the view model by constructor injection, prepares it with the parameter and hands it to the
+    // registered IMvxViewPresenter. The task ends when the presenter has placed the page.
+    public class MvxNavigationService : IMvxNavigationService
+    {
+        public Task Navigate(Type viewModelType) => Show(() => (MvxViewModel)Mvx.IocConstruct(viewModelType));
+
+        public Task Navigate<TViewModel>() where TViewModel : MvxViewModel => Navigate(typeof(TViewModel));
+
+        public Task Navigate<TViewModel, TParameter>(TParameter param) where TViewModel : MvxViewModel<TParameter>
+            => Show(() =>
+            {
+                var viewModel = (TViewModel)Mvx.IocConstruct(typeof(TViewModel));
+                viewModel.Prepare(param);
+                return viewModel;
+            });
+
+        static async Task Show(Func<MvxViewModel> build)
+        {
+            var viewModel = build();
+            await Mvx.Resolve<IMvxViewPresenter>().Show(viewModel);
+        }
+    }
+}
