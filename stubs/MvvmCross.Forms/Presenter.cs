@@ -73,7 +73,7 @@ namespace MvvmCross.Forms.Presenters
             }
             root = new MasterDetailPage
             {
-                Master = master ?? new ContentPage { Title = string.Empty },
+                Master = master ?? new ContentPage { Title = " " }, // a master needs a non-empty title
                 Detail = new ContentPage()
             };
             _application.MainPage = root;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
+using Xamarin.Forms;
 
 namespace MvvmCross.Core.Views
 {
@@ -24,7 +25,7 @@ namespace MvvmCross.Core.Navigation
     }
 
     // Builds the view model by constructor injection, prepares it with the parameter and hands it to the
-    // registered IMvxViewPresenter. The task ends when the presenter has placed the page.
+    // registered IMvxViewPresenter on the main thread. The task ends when the presenter has placed the page.
     public class MvxNavigationService : IMvxNavigationService
     {
         public Task Navigate(Type viewModelType) => Show(() => (MvxViewModel)Mvx.IocConstruct(viewModelType));
@@ -39,10 +40,30 @@ namespace MvvmCross.Core.Navigation
                 return viewModel;
             });
 
+        // The view model is built on the calling thread; the page is placed on the main thread.
         static async Task Show(Func<MvxViewModel> build)
         {
             var viewModel = build();
-            await Mvx.Resolve<IMvxViewPresenter>().Show(viewModel);
+            var presenter = Mvx.Resolve<IMvxViewPresenter>();
+            if (!Device.IsInvokeRequired)
+            {
+                await presenter.Show(viewModel);
+                return;
+            }
+            var shown = new TaskCompletionSource<bool>();
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                try
+                {
+                    await presenter.Show(viewModel);
+                    shown.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    shown.SetException(e);
+                }
+            });
+            await shown.Task;
         }
     }
 }
