@@ -16,6 +16,7 @@ using Plugin.CurrentActivity;
 using SQLite;
 using MvvmCross.Platform;
 
+[assembly: Dependency(typeof(PubgCompanion.Droid.DependencyServices.FileDownloadService))]
 namespace PubgCompanion.Droid.DependencyServices
 {
     /// <summary>

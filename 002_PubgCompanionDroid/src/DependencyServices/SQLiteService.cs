@@ -2,6 +2,7 @@ using PubgCompanion.Core.DependencyServices;
 using SQLite;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PubgCompanion.Droid.DependencyServices.SQLiteService))]
 namespace PubgCompanion.Droid.DependencyServices
 {
 	public class SQLiteService : ISQLiteService

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(PubgCompanion.Droid.DependencyServices.VersionService))]
 namespace PubgCompanion.Droid.DependencyServices
 {
 	public class VersionService : IVersionService

@@ -14,6 +14,7 @@ using Xamarin.Forms.Platform.Android;
 
 
 
+[assembly: ResolutionGroupName("ZalvaVex")]
 [assembly: ExportEffect(typeof(PubgCompanion.Droid.Effects.ShadowEffect),nameof(PubgCompanion.Droid.Effects.ShadowEffect))]
 
 namespace PubgCompanion.Droid.Effects

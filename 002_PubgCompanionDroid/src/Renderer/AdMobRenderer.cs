@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using MvvmCross.Platform;
 
+[assembly: ExportRenderer(typeof(AdMobView), typeof(PubgCompanion.Droid.Renderer.AdMobRenderer))]
 namespace PubgCompanion.Droid.Renderer
 {
     /// <summary>
