@@ -88,6 +88,13 @@ namespace AndroidHost
             var titled = navIndex >= 0 && navIndex + 1 < chain.Count ? chain[navIndex + 1] : chain.Last();
             Add(0, null, "=== " + titled.Title + " ===");
 
+            // A closed side menu shows as one line of its entries, as the drawer edge hints at it.
+            if (chain.OfType<MasterDetailPage>().FirstOrDefault(m => !m.IsPresented)?.Master is ContentPage menu)
+            {
+                var entries = new Display(_native).Read(menu).Where(e => e.RowStart).Select(e => e.Line);
+                Add(0, null, "menu (closed): " + string.Join(" | ", entries));
+            }
+
             var toolbar = chain.SelectMany(p => p.ToolbarItems).ToList();
             if (toolbar.Count > 0)
             {

@@ -1,5 +1,6 @@
 // Stand-in for Android's Android.App activities and application: only the members the app and the host call.
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -39,12 +40,16 @@ namespace Android.App
 		}
 
 		/// <summary>
-		/// Empties the activity stack and gives Java back the phone's locale, as a new app process has.
+		/// Empties the activity stack and gives Java and .NET back the phone's locale, as a new app
+		/// process has.
 		/// </summary>
 		public static void Reset()
 		{
 			Started.Clear();
 			Java.Util.Locale.Default = Java.Util.Locale.PhoneLocale();
+			var culture = Java.Util.Locale.PhoneCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
 		}
 
 		protected virtual void OnCreate(Bundle savedInstanceState)

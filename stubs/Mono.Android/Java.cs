@@ -48,15 +48,16 @@ namespace Java.Util
 		private Locale(string name, bool _) => _name = name;
 
 		/// <summary>
-		/// Starts as the phone's locale: the machine's culture, en_US when it has none.
+		/// The phone's culture: the machine's culture when the process starts, en-US when it has none.
+		/// </summary>
+		internal static readonly CultureInfo PhoneCulture = new CultureInfo(CultureInfo.CurrentUICulture.Name.Length > 0 ? CultureInfo.CurrentUICulture.Name : "en-US");
+
+		/// <summary>
+		/// Starts as the phone's locale.
 		/// </summary>
 		public static Locale Default { get; set; } = PhoneLocale();
 
-		internal static Locale PhoneLocale()
-		{
-			var name = CultureInfo.CurrentUICulture.Name;
-			return new Locale(name.Length > 0 ? name.Replace('-', '_') : "en_US", true);
-		}
+		internal static Locale PhoneLocale() => new Locale(PhoneCulture.Name.Replace('-', '_'), true);
 
 		public override string ToString() => _name;
 	}

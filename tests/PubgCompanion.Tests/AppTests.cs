@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using AndroidHost;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PubgCompanion.Tests
+{
+	/// <summary>
+	/// Runs the app from its own start, on the host's phone, with a fresh data folder.
+	/// </summary>
+	public abstract class AppTests
+	{
+		protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "pubg-tests-" + Guid.NewGuid().ToString("N"));
+
+		protected Phone Start() => Phone.Start(DataDir);
+
+		/// <summary>Writes a setting into the settings store before the app starts, as a test's own call.</summary>
+		protected void Store(string key, object value)
+		{
+			Start();
+			Plugin.Settings.CrossSettings.Current.AddOrUpdateValue(key, value);
+		}
+	}
+
+	public class StartAndMenuTests : AppTests
+	{
+		[Fact]
+		public void FirstScreenIsTheMapSelectionWithTheSideMenu()
+		{
+			var screen = Start().Screen;
+			Assert.Contains("=== Maps ===", screen);
+			Assert.Contains("menu (closed): Maps | Zone timer | Database (🔒 Locked) | Settings | Information (1.0.0 (10000))", screen);
+			Assert.Contains("[erangel]", screen);
+			Assert.Contains("[miramar]", screen);
+			Assert.Contains("Use online map", screen);
+		}
+
+		[Fact]
+		public void MenuEntriesOpenTheirPagesAndTheLockedDatabaseOpensThePurchasePage()
+		{
+			var phone = Start();
+			phone.Menu();
+			Assert.Contains("=== Zone timer ===", phone.Tap("Zone timer"));
+			Assert.Contains("=== Settings ===", phone.Tap("Settings"));
+			phone.Menu();
+			Assert.Contains("=== Zone timer ===", phone.Tap("Zone timer"));
+			phone.Menu();
+			Assert.Contains("=== In-app purchases ===", phone.Tap("Database"));
+		}
+	}
+}
