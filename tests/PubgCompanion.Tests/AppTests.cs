@@ -16,10 +16,14 @@ namespace PubgCompanion.Tests
 
 		protected Phone Start() => Phone.Start(DataDir);
 
-		/// <summary>Writes a setting into the settings store before the app starts, as a test's own call.</summary>
+		bool _started;
+
+		/// <summary>Writes a setting into the settings store before the app (re)starts, as a test's own call.</summary>
 		protected void Store(string key, object value)
 		{
-			Start();
+			if (!_started)
+				Start();
+			_started = true;
 			Plugin.Settings.CrossSettings.Current.AddOrUpdateValue(key, value);
 		}
 	}

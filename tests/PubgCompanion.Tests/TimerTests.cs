@@ -1,0 +1,51 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace PubgCompanion.Tests
+{
+	public class TimerTests : AppTests
+	{
+		static TimeSpan ShownTime(string screen)
+		{
+			var time = Regex.Match(screen, @"\b(\d\d):(\d\d)\.(\d\d\d)\b");
+			return new TimeSpan(0, 0, int.Parse(time.Groups[1].Value), int.Parse(time.Groups[2].Value), int.Parse(time.Groups[3].Value));
+		}
+
+		[Fact]
+		public void StartCountsTheFirstPhaseDownAndResetEndsTheRun()
+		{
+			var phone = Start();
+			phone.Menu();
+			Assert.Contains("[Start]", phone.Tap("Zone timer"));
+
+			phone.Tap("Start");
+			var shown = ShownTime(phone.Wait(2));
+			Assert.InRange(shown, TimeSpan.FromSeconds(110), TimeSpan.FromSeconds(118.5));
+			Assert.Contains("[Reset]", phone.Screen);
+
+			var screen = phone.Tap("Reset");
+			Assert.Contains("[Start]", screen);
+			Assert.DoesNotContain("[Reset]", screen);
+		}
+
+		[Theory]
+		[InlineData(true, true)]
+		[InlineData(false, true)]
+		[InlineData(true, false)]
+		public void AnAlertMarkBeyondThePhaseAlertsAtOnceAsTheSettingsSay(bool sound, bool vibrate)
+		{
+			Store("TimerFirstAlertMark", 600);
+			Store("TimerPlaySounds", sound);
+			Store("TimerVibrate", vibrate);
+			var phone = Start();
+			phone.Menu();
+			phone.Tap("Zone timer");
+
+			var screen = phone.Tap("Start");
+			Assert.Equal(sound, screen.Contains("notice: playing sound"));
+			Assert.Equal(vibrate, screen.Contains("notice: vibrating for 1000 ms"));
+			phone.Tap("Reset");
+		}
+	}
+}
