@@ -154,7 +154,8 @@ namespace AndroidHost
 
         void Walk(Element e, int depth)
         {
-            if (e is VisualElement visual && !visual.IsVisible)
+            // An element collapsed to no height takes no room on the screen.
+            if (e is VisualElement visual && (!visual.IsVisible || visual.HeightRequest == 0))
                 return;
             var native = e is VisualElement ve && _native != null ? _native(ve) : null;
 
