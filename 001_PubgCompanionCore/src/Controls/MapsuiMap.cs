@@ -322,6 +322,10 @@ namespace PubgCompanion.Core.Controls
                 tileLayer.MemoryCache.MaxTiles = 128;
                 tileLayer.MemoryCache.MinTiles = 64;
                 mapsuiMap.NativeMap.Layers.Add(tileLayer);
+                // The tile layer brings the resolutions, so the zoom limits derived from them are
+                // re-announced, the minimum first, as a slider needs it below its maximum.
+                mapsuiMap.OnPropertyChanged(nameof(MinimumZoomLevel));
+                mapsuiMap.OnPropertyChanged(nameof(MaximumZoomLevel));
                 var res = mapsuiMap.NativeMap.Resolutions;
                 // The map starts at the second resolution (index 1) divided by 1.75. With fewer
                 // than two resolutions, the last one is used instead.
