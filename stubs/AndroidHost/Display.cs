@@ -197,7 +197,7 @@ namespace AndroidHost
                     sliderShown.Type = v => slider.Value = double.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case ProgressBar progress:
-                    Add(depth, progress, null, null, "progress ", FormattableString.Invariant($": {Math.Round(progress.Progress * 100)}%"));
+                    Add(depth, progress, null, null, "progress ", FormattableString.Invariant($": {Math.Round(progress.Progress * 100) + 0}%"));
                     break;
                 case ActivityIndicator busy:
                     if (busy.IsRunning)

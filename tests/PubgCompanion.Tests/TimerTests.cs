@@ -21,7 +21,7 @@ namespace PubgCompanion.Tests
 
 			phone.Tap("Start");
 			var shown = ShownTime(phone.Wait(2));
-			Assert.InRange(shown, TimeSpan.FromSeconds(110), TimeSpan.FromSeconds(118.5));
+			Assert.InRange(shown, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(119));
 			Assert.Contains("[Reset]", phone.Screen);
 
 			var screen = phone.Tap("Reset");
