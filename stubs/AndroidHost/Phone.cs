@@ -350,6 +350,12 @@ namespace AndroidHost
                 }
                 if (ran)
                     lastWork = clock.Elapsed;
+                else if (ThreadPool.PendingWorkItemCount > 0)
+                {
+                    // Background loads the app has queued (e.g. images) post back when done: still work.
+                    lastWork = clock.Elapsed;
+                    Thread.Sleep(5);
+                }
                 else if (untilIdle && clock.Elapsed - lastWork >= Idle)
                     return;
                 else

@@ -24,7 +24,7 @@ namespace PubgCompanion.Core.Pages
             // could be collected and stop firing.
             Mvx.Resolve<IMvxMessenger>().Subscribe<AppEvent>(e =>
             {
-                // Margins are refreshed only on an Authorized event while the app is unlocked; in
+                // Margins are refreshed only on an UnlockApp event while the app is unlocked; in
                 // that state the ad banner margin is skipped.
                 if (e.Event != AppEvent.OccuredEvent.UnlockApp || !Mvx.Resolve<IAppSettings>().UnlockApp)
                     return;

@@ -191,6 +191,8 @@ namespace PubgCompanion.Core.Pages
             var percentageConverter = (IValueConverter)Resources["PercentageDifferenceConverter"];
 
             var grid = new Grid();
+            for (var row = 0; row < 9; row++)
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
