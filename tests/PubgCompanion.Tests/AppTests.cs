@@ -14,16 +14,19 @@ namespace PubgCompanion.Tests
 	{
 		protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "pubg-tests-" + Guid.NewGuid().ToString("N"));
 
-		protected Phone Start() => Phone.Start(DataDir);
-
 		bool _started;
+
+		protected Phone Start()
+		{
+			_started = true;
+			return Phone.Start(DataDir);
+		}
 
 		/// <summary>Writes a setting into the settings store before the app (re)starts, as a test's own call.</summary>
 		protected void Store(string key, object value)
 		{
 			if (!_started)
 				Start();
-			_started = true;
 			Plugin.Settings.CrossSettings.Current.AddOrUpdateValue(key, value);
 		}
 	}
