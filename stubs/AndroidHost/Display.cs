@@ -22,6 +22,8 @@ namespace AndroidHost
         /// <summary>The printed line without indent (null: not printed, e.g. a toolbar item).</summary>
         public string Line;
         public Action Tap;
+        /// <summary>The element on the line, which a hold presses (null: a row, cell or dialog line).</summary>
+        public VisualElement Element;
         public Action Toggle;
         public Action<string> Type;
     }
@@ -144,6 +146,7 @@ namespace AndroidHost
                     text = ParameterOf(element) ?? "#" + shown.Number;
                 var row = _row;
                 shown.Tap = () => TapElement(element, row);
+                shown.Element = element as VisualElement;
                 line = prefix + text + suffix;
             }
             shown.Text = text;

@@ -92,6 +92,21 @@ namespace AndroidHost
             return Do(() => Find(text, s => s.Toggle != null).Toggle());
         }
 
+        /// <summary>Presses the element's native view, lets that many real seconds pass and releases it; a release that the view leaves unhandled clicks, as Android's button does.</summary>
+        public string Hold(string text, double seconds)
+        {
+            return Do(() =>
+            {
+                var shown = Find(text, s => s.Element != null);
+                var renderer = Platform.GetRenderer(shown.Element) ?? Platform.CreateRendererWithContext(shown.Element, Forms.Context);
+                var native = renderer.GetType().GetProperty("Control")?.GetValue(renderer) as Android.Views.View ?? renderer.View;
+                native.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Down, 0, 0, 0));
+                Pump(TimeSpan.FromSeconds(seconds), false);
+                if (!native.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Up, 0, 0, 0)))
+                    shown.Tap();
+            });
+        }
+
         /// <summary>The back key: closes a dialog, else the menu, else goes back a page, else the activity handles it.</summary>
         public string Back()
         {
@@ -144,7 +159,7 @@ namespace AndroidHost
             return Do(() => Microsoft.AppCenter.Push.Push.Deliver("", "", customData));
         }
 
-        /// <summary>One command line as the console takes it: show, tap TEXT, type TEXT VALUE, toggle TEXT, back, menu, wait SECONDS, push key=value ...</summary>
+        /// <summary>One command line as the console takes it: show, tap TEXT, type TEXT VALUE, toggle TEXT, hold TEXT SECONDS, back, menu, wait SECONDS, push key=value ...</summary>
         public string Run(string line)
         {
             var words = Words(line);
@@ -159,6 +174,8 @@ namespace AndroidHost
                 case "type" when words.Count > 2: return Type(words[1], string.Join(" ", words.Skip(2)));
                 case "back": return Back();
                 case "menu": return Menu();
+                case "hold" when words.Count > 2 && double.TryParse(words[words.Count - 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var held):
+                    return Hold(string.Join(" ", words.Skip(1).Take(words.Count - 2)), held);
                 case "wait" when words.Count == 2 && double.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds):
                     return Wait(seconds);
                 case "push":
@@ -173,7 +190,7 @@ namespace AndroidHost
                     return Push(data);
                 default:
                     return Do(() => throw new HostError("unknown command: " + line.Trim()
-                        + " (show, tap TEXT, type TEXT VALUE, toggle TEXT, back, menu, wait SECONDS, push key=value ..., quit)"));
+                        + " (show, tap TEXT, type TEXT VALUE, toggle TEXT, hold TEXT SECONDS, back, menu, wait SECONDS, push key=value ..., quit)"));
             }
         }
 

@@ -52,6 +52,33 @@ namespace Android.OS
 
 			public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state));
 
+			/// <summary>
+			/// Runs the callback on the main thread and waits until it has run there.
+			/// </summary>
+			public override void Send(SendOrPostCallback d, object state)
+			{
+				if (_looper.IsCurrentThread)
+				{
+					d(state);
+					return;
+				}
+				using (var done = new ManualResetEventSlim())
+				{
+					_looper.Post(() =>
+					{
+						try
+						{
+							d(state);
+						}
+						finally
+						{
+							done.Set();
+						}
+					});
+					done.Wait();
+				}
+			}
+
 			public override SynchronizationContext CreateCopy() => this;
 		}
 	}

@@ -19,6 +19,49 @@ namespace Android.Views
 		public void SetLayerType(LayerType layerType, Paint paint)
 		{
 		}
+
+		public event EventHandler<TouchEventArgs> Touch;
+
+		/// <summary>
+		/// Hands the touch to the Touch listeners; true when one of them handled it.
+		/// </summary>
+		public bool DispatchTouchEvent(MotionEvent e)
+		{
+			var args = new TouchEventArgs(true, e);
+			if (Touch == null)
+				return false;
+			Touch(this, args);
+			return args.Handled;
+		}
+
+		public class TouchEventArgs : EventArgs
+		{
+			public TouchEventArgs(bool handled, MotionEvent e)
+			{
+				Handled = handled;
+				Event = e;
+			}
+
+			public bool Handled { get; set; }
+
+			public MotionEvent Event { get; }
+		}
+	}
+
+	public sealed class MotionEvent
+	{
+		private MotionEvent(MotionEventActions action) => Action = action;
+
+		public MotionEventActions Action { get; }
+
+		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action);
+	}
+
+	public enum MotionEventActions
+	{
+		Down = 0,
+		Up = 1,
+		Cancel = 3
 	}
 
 	public abstract class ViewGroup : View
@@ -70,6 +113,14 @@ namespace Android.Widget
 		}
 
 		public void SetShadowLayer(float radius, float dx, float dy, Color color)
+		{
+		}
+	}
+
+	public class Button : TextView
+	{
+		public Button(Context context)
+			: base(context)
 		{
 		}
 	}

@@ -121,6 +121,21 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
+	public class ButtonRenderer : ViewRenderer<Button, global::Android.Widget.Button>
+	{
+		public ButtonRenderer(Context context)
+			: base(context)
+		{
+		}
+
+		protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
+		{
+			base.OnElementChanged(e);
+			if (Control == null)
+				SetNativeControl(new global::Android.Widget.Button(Context));
+		}
+	}
+
 	public abstract class CellRenderer
 	{
 		public global::Android.Views.View GetCell(Cell item, global::Android.Views.View convertView, global::Android.Views.ViewGroup parent, Context context)

@@ -19,7 +19,7 @@ namespace PubgCompanion.Tests
 			phone.Menu();
 			Assert.Contains("[Start]", phone.Tap("Zone timer"));
 
-			phone.Tap("Start");
+			Assert.DoesNotContain("Ready", phone.Tap("Start"));
 			var shown = ShownTime(phone.Wait(2));
 			Assert.InRange(shown, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(119));
 			Assert.Contains("[Reset]", phone.Screen);
@@ -29,22 +29,34 @@ namespace PubgCompanion.Tests
 			Assert.DoesNotContain("[Reset]", screen);
 		}
 
-		[Theory]
-		[InlineData(true, true)]
-		[InlineData(false, true)]
-		[InlineData(true, false)]
-		public void AnAlertMarkBeyondThePhaseAlertsAtOnceAsTheSettingsSay(bool sound, bool vibrate)
+		[Fact]
+		public void HoldingPlusRepeatsFasterAndFaster()
 		{
-			Store("TimerFirstAlertMark", 600);
+			var phone = Start();
+			phone.Menu();
+			phone.Tap("Zone timer");
+			phone.Tap("Start");
+			Assert.InRange(ShownTime(phone.Hold("+", 3)), TimeSpan.FromSeconds(150), TimeSpan.FromSeconds(600));
+			phone.Tap("Reset");
+		}
+
+		[Theory]
+		[InlineData(true, true, false)]
+		[InlineData(true, false, true)]
+		[InlineData(false, true, true)]
+		public void AnEnabledAlertMarkAlertsWhenReachedAsTheSettingsSayAndASwitchedOffOneStaysSilent(bool enabled, bool sound, bool vibrate)
+		{
+			Store("TimerFirstAlertMark", 119);
+			Store("TimerEnableFirstAlertMark", enabled);
 			Store("TimerPlaySounds", sound);
 			Store("TimerVibrate", vibrate);
 			var phone = Start();
 			phone.Menu();
 			phone.Tap("Zone timer");
 
-			var screen = phone.Tap("Start");
-			Assert.Equal(sound, screen.Contains("notice: playing sound"));
-			Assert.Equal(vibrate, screen.Contains("notice: vibrating for 1000 ms"));
+			var screen = phone.Tap("Start") + phone.Wait(2);
+			Assert.Equal(enabled && sound, screen.Contains("notice: playing sound"));
+			Assert.Equal(enabled && vibrate, screen.Contains("notice: vibrating for 1000 ms"));
 			phone.Tap("Reset");
 		}
 	}

@@ -222,17 +222,16 @@ namespace PubgCompanion.Core.ViewModels
 
                         this.ActiveTiming = timing;
 
-                        // A mark starts as "already played" only when it is disabled and lies
-                        // beyond the phase length. An enabled mark beyond the length fires on the
-                        // first tick. For example, a 45 s phase with a 60 s mark enabled alerts at
-                        // once.
-                        bool firstAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerFirstAlertMark &&
+                        // A mark starts as "already played" when it is disabled or lies beyond
+                        // the phase length. For example, a 45 s phase with a 60 s mark never
+                        // alerts for that mark.
+                        bool firstAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerFirstAlertMark ||
                             !this._appSettings.TimerEnableFirstAlertMark;
 
-                        bool secondAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerSecondAlertMark &&
+                        bool secondAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerSecondAlertMark ||
                             !this._appSettings.TimerEnableSecondAlertMark;
 
-                        bool thirdAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerThirdAlertMark &&
+                        bool thirdAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerThirdAlertMark ||
                             !this._appSettings.TimerEnableThirdAlertMark;
 
                         // With a zero-length phase the while loop never runs, so the division
@@ -253,13 +252,13 @@ namespace PubgCompanion.Core.ViewModels
                             {
                                 this.ActiveTiming.TimeInSeconds = currentTarget.TotalSeconds;
 
-                                firstAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerFirstAlertMark &&
+                                firstAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerFirstAlertMark ||
                                     !this._appSettings.TimerEnableFirstAlertMark;
 
-                                secondAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerSecondAlertMark &&
+                                secondAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerSecondAlertMark ||
                                     !this._appSettings.TimerEnableSecondAlertMark;
 
-                                thirdAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerThirdAlertMark &&
+                                thirdAlarmPlayed = this.ActiveTiming.TimeInSeconds < this._appSettings.TimerThirdAlertMark ||
                                     !this._appSettings.TimerEnableThirdAlertMark;
                             }
 
@@ -302,8 +301,8 @@ namespace PubgCompanion.Core.ViewModels
                 }
             });
 
-            this._asyncThread.Start();
             this.InvokeStateChanged();
+            this._asyncThread.Start();
         }
 
         private void OnResetTimerCommandExecute()
