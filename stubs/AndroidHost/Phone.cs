@@ -327,7 +327,7 @@ namespace AndroidHost
         static List<string> TakeNotices()
         {
             var notices = new List<string>();
-            foreach (var list in new[] { CrossSimpleAudioPlayer.ScreenNotices, CrossVibrate.ScreenNotices, Forms.ScreenNotices })
+            foreach (var list in new[] { CrossSimpleAudioPlayer.ScreenNotices, CrossVibrate.ScreenNotices, Forms.ScreenNotices, Android.Views.Window.ScreenNotices })
             {
                 lock (list)
                 {

@@ -85,12 +85,19 @@ namespace Android.Views
 	}
 
 	/// <summary>
-	/// The host's screen never turns off, so window flags change nothing.
+	/// The activity's window: the host's screen never turns off, so a flag only shows on the screen
+	/// (ScreenNotices) what it asks for.
 	/// </summary>
 	public class Window
 	{
+		/// <summary>What the window was asked to do, for the screen stand-in ("screen kept on"). Lock it when adding.</summary>
+		public static readonly List<string> ScreenNotices = new List<string>();
+
 		public void AddFlags(WindowManagerFlags flags)
 		{
+			if (flags.HasFlag(WindowManagerFlags.KeepScreenOn))
+				lock (ScreenNotices)
+					ScreenNotices.Add("screen kept on");
 		}
 	}
 

@@ -13,7 +13,7 @@ namespace PubgCompanion.Tests
 		}
 
 		[Fact]
-		public void AChangedMarkAndSwitchSurviveARestartAndAnOutOfRangeMarkIsRefused()
+		public void AChangedMarkSwitchAndLanguageSurviveARestartAndAnOutOfRangeMarkIsRefused()
 		{
 			var phone = Start();
 			OpenSettings(phone);
@@ -23,10 +23,14 @@ namespace PubgCompanion.Tests
 			phone.Type("input", "120");
 			Assert.Contains("First alert (seconds left) (120)", phone.Tap("Accept"));
 			Assert.Contains("[ ] Vibrate", phone.Toggle("Vibrate"));
+			phone.Tap("Language");
+			phone.Tap("German / Deutsch");
 
-			var screen = OpenSettings(Start());
-			Assert.Contains("First alert (seconds left) (120)", screen);
-			Assert.Contains("[ ] Vibrate", screen);
+			phone = Start();
+			Assert.Contains("- Einstellungen", phone.Menu());
+			var screen = phone.Tap("Einstellungen");
+			Assert.Contains("Erster Alarm (Sekunden übrig) (120)", screen);
+			Assert.Contains("[ ] Vibrieren", screen);
 		}
 
 		[Fact]
