@@ -77,7 +77,7 @@ namespace PubgCompanion.Tests
 			return phone.Screen;
 		}
 
-		/// <summary>A served map opens after the download and then at once; a served file that is not a map database is refused.</summary>
+		/// <summary>A served map opens after the download and then at once; a served file that is not a map database is refused with an alert.</summary>
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
@@ -96,10 +96,12 @@ namespace PubgCompanion.Tests
 				var phone = Start();
 				Assert.Contains("[Download small map]", phone.Tap("Erangel"));
 				phone.Tap("Download small map");
-				var screen = WaitFor(phone, "map:");
+				var screen = WaitFor(phone, servesMap ? "map:" : "dialog alert");
 				if (!servesMap)
 				{
 					Assert.DoesNotContain("map:", screen);
+					Assert.Contains("dialog alert: Error", screen);
+					Assert.Contains("The downloaded file is not a valid map file.", screen);
 					Assert.False(File.Exists(Path.Combine(DataDir, "erangel.mbtiles")));
 					return;
 				}

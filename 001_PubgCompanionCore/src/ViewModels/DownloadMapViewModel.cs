@@ -209,8 +209,10 @@ namespace PubgCompanion.Core.ViewModels {
 		private void OnDownloadFinished (object sender, bool success, string errorMessage) {
 			if (success) {
 				// Opens the map only when the download succeeded. On failure the error message is
-				// not shown.
+				// shown as an alert.
 				_navigationService.Navigate<MapViewModel, string> (_mapIdentifier);
+			} else {
+				_messenger.Publish (new ErrorMessage (this, errorMessage));
 			}
 
 			RaisePropertyChanged ("AllowMapDownload");
