@@ -6,14 +6,5 @@ namespace Plugin.InAppBilling
     public static class CrossInAppBilling
     {
         public static IInAppBilling Current { get; } = new InAppBillingImplementation();
-
-        /// <summary>
-        /// For a test's own call only: the store then lists the product as owned (GetPurchasesAsync
-        /// still hands it out only if the caller's verifier accepts it).
-        /// </summary>
-        public static void AddOwnedPurchase(string productId)
-        {
-            InAppBillingImplementation.AddOwned(productId);
-        }
     }
 }

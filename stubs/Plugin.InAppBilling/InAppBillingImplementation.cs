@@ -1,5 +1,5 @@
-// Stand-in for Plugin.InAppBilling's Android store: products are listed for the ids asked, a
-// purchase is never paid, and only purchases a test added are owned. Nothing is signed and no
+// Stand-in for Plugin.InAppBilling's Android store where nothing was bought: products are listed
+// for the ids asked, a purchase is never paid and nothing is owned. Nothing is signed and no
 // signature is accepted.
 using System.Collections.Generic;
 using System.Linq;
@@ -10,16 +10,8 @@ namespace Plugin.InAppBilling
 {
     public class InAppBillingImplementation : IInAppBilling
     {
-        private static readonly List<InAppBillingPurchase> Owned = new List<InAppBillingPurchase>();
-
         internal InAppBillingImplementation()
         {
-        }
-
-        internal static void AddOwned(string productId)
-        {
-            lock (Owned)
-                Owned.Add(new InAppBillingPurchase(productId, productId + ".token"));
         }
 
         public Task<bool> ConnectAsync()
@@ -45,32 +37,16 @@ namespace Plugin.InAppBilling
             return Task.FromResult<InAppBillingPurchase>(null);
         }
 
+        /// <summary>Nothing was bought, so nothing is consumed.</summary>
         public Task<InAppBillingPurchase> ConsumePurchaseAsync(string productId, string purchaseToken)
         {
-            lock (Owned)
-            {
-                var purchase = Owned.FirstOrDefault(p => p.ProductId == productId && p.PurchaseToken == purchaseToken);
-                if (purchase != null)
-                    Owned.Remove(purchase);
-                return Task.FromResult(purchase);
-            }
+            return Task.FromResult<InAppBillingPurchase>(null);
         }
 
-        /// <summary>The owned purchases that the caller's verifier accepts (the store signs nothing).</summary>
-        public async Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType, IInAppBillingVerifyPurchase verifyPurchase)
+        /// <summary>Nothing was bought: no purchases.</summary>
+        public Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType, IInAppBillingVerifyPurchase verifyPurchase)
         {
-            InAppBillingPurchase[] owned;
-            lock (Owned)
-                owned = Owned.ToArray();
-
-            var accepted = new List<InAppBillingPurchase>();
-            foreach (var purchase in owned)
-            {
-                var signedData = $"{{\"productId\":\"{purchase.ProductId}\",\"purchaseToken\":\"{purchase.PurchaseToken}\"}}";
-                if (verifyPurchase == null || await verifyPurchase.VerifyPurchase(signedData, string.Empty, purchase.ProductId, purchase.PurchaseToken))
-                    accepted.Add(purchase);
-            }
-            return accepted;
+            return Task.FromResult(Enumerable.Empty<InAppBillingPurchase>());
         }
 
         public static class InAppBillingSecurity

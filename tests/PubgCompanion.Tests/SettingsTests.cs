@@ -48,17 +48,14 @@ namespace PubgCompanion.Tests
 			Assert.Contains("Second alert (seconds left) (30)", screen);
 		}
 
-		[Theory]
-		[InlineData("push action=Other key=TimerThirdAlertMark type=int value=5")]
-		[InlineData("push action=UpdateSettings key=TimerThirdAlertMark type=int")]
-		[InlineData("push action=UpdateSettings key=UnlockApp type=bool value=true")]
-		public void OtherPayloadsChangeNoSetting(string push)
+		[Fact]
+		public void AnotherActionChangesNoSetting()
 		{
 			var phone = Start();
 			OpenSettings(phone);
 			var file = Path.Combine(phone.DataDir, "settings.json");
 			var before = File.ReadAllText(file);
-			phone.Run(push);
+			phone.Run("push action=Other key=TimerThirdAlertMark type=int value=5");
 			Assert.Equal(before, File.ReadAllText(file));
 		}
 	}

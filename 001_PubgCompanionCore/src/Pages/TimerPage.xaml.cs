@@ -36,7 +36,7 @@ namespace PubgCompanion.Core.Pages
             {
                 _deviceInfo.DeviceMarginsChanged += OnDeviceMarginsChanged;
                 // A strong reference keeps the lambda alive while subscribed. Margins are redone
-                // only when loaded settings report the app unlocked.
+                // only when an unlock event arrives and the settings report the app unlocked.
                 _subscriptionToken = _messenger.Subscribe<AppEvent>(appEvent => { if (appEvent.Event == AppEvent.OccuredEvent.UnlockApp && _appSettings.UnlockApp)  UpdateSafeAreaMargins(_deviceInfo); }, MvxReference.Strong);
                 UpdateSafeAreaMargins(_deviceInfo);
             }
