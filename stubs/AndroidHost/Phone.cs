@@ -98,8 +98,8 @@ namespace AndroidHost
             return Do(() =>
             {
                 var shown = Find(text, s => s.Element != null);
-                var renderer = Platform.GetRenderer(shown.Element) ?? Platform.CreateRendererWithContext(shown.Element, Forms.Context);
-                var native = renderer.GetType().GetProperty("Control")?.GetValue(renderer) as Android.Views.View ?? renderer.View;
+                var renderer = RendererOf(shown.Element);
+                var native = ControlOf(renderer) ?? renderer.View;
                 native.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Down, 0, 0, 0));
                 Pump(TimeSpan.FromSeconds(seconds), false);
                 if (!native.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, Android.Views.MotionEventActions.Up, 0, 0, 0)))
@@ -174,9 +174,9 @@ namespace AndroidHost
                 case "type" when words.Count > 2: return Type(words[1], string.Join(" ", words.Skip(2)));
                 case "back": return Back();
                 case "menu": return Menu();
-                case "hold" when words.Count > 2 && double.TryParse(words[words.Count - 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var held):
+                case "hold" when words.Count > 2 && Seconds(words[words.Count - 1], out var held):
                     return Hold(string.Join(" ", words.Skip(1).Take(words.Count - 2)), held);
-                case "wait" when words.Count == 2 && double.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds):
+                case "wait" when words.Count == 2 && Seconds(words[1], out var seconds):
                     return Wait(seconds);
                 case "push":
                     var data = new Dictionary<string, string>();
@@ -192,6 +192,11 @@ namespace AndroidHost
                     return Do(() => throw new HostError("unknown command: " + line.Trim()
                         + " (show, tap TEXT, type TEXT VALUE, toggle TEXT, hold TEXT SECONDS, back, menu, wait SECONDS, push key=value ..., quit)"));
             }
+        }
+
+        static bool Seconds(string word, out double seconds)
+        {
+            return double.TryParse(word, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds);
         }
 
         /// <summary>Splits a command line into words; "double quotes" keep spaces in one word.</summary>
@@ -422,17 +427,28 @@ namespace AndroidHost
         {
             if (Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(element.GetType()) == null && element.Effects.Count == 0)
                 return null;
+            var control = ControlOf(RendererOf(element));
+            if (control == null)
+                return null;
+            var toString = control.GetType().GetMethod("ToString", System.Type.EmptyTypes);
+            return toString.DeclaringType != typeof(object) ? control.ToString() : null;
+        }
+
+        /// <summary>The element's renderer, created (as Android does when it comes on screen) if it has none yet.</summary>
+        IVisualElementRenderer RendererOf(VisualElement element)
+        {
             var renderer = Platform.GetRenderer(element);
             if (renderer == null)
             {
                 renderer = Platform.CreateRendererWithContext(element, Forms.Context);
                 _newRenderer = true;
             }
-            var control = renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as Android.Views.View;
-            if (control == null)
-                return null;
-            var toString = control.GetType().GetMethod("ToString", System.Type.EmptyTypes);
-            return toString.DeclaringType != typeof(object) ? control.ToString() : null;
+            return renderer;
+        }
+
+        static Android.Views.View ControlOf(IVisualElementRenderer renderer)
+        {
+            return renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as Android.Views.View;
         }
     }
 }

@@ -27,9 +27,9 @@ namespace Android.Views
 		/// </summary>
 		public bool DispatchTouchEvent(MotionEvent e)
 		{
-			var args = new TouchEventArgs(true, e);
 			if (Touch == null)
 				return false;
+			var args = new TouchEventArgs(true, e);
 			Touch(this, args);
 			return args.Handled;
 		}

@@ -42,12 +42,11 @@ namespace Plugin.InAppBilling.Abstractions
         public string LocalizedPrice { get; }
     }
 
+    /// <summary>The store stand-in hands out none: nothing is bought.</summary>
     public class InAppBillingPurchase
     {
-        internal InAppBillingPurchase(string productId, string purchaseToken)
+        internal InAppBillingPurchase()
         {
-            ProductId = productId;
-            PurchaseToken = purchaseToken;
         }
 
         public string ProductId { get; }
