@@ -68,6 +68,11 @@ namespace Mapsui.Layers
             _layers.Add(layer);
         }
 
+        public void Insert(int index, ILayer layer)
+        {
+            _layers.Insert(index, layer);
+        }
+
         public bool Remove(ILayer layer)
         {
             return _layers.Remove(layer);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AndroidHost;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -22,6 +23,9 @@ namespace PubgCompanion.Tests
 			return Phone.Start(DataDir);
 		}
 
+		/// <summary>The page shown in the side menu's detail.</summary>
+		protected static Page Shown => ((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
+
 		/// <summary>Writes a setting into the settings store before the app (re)starts, as a test's own call.</summary>
 		protected void Store(string key, object value)
 		{
@@ -42,6 +46,15 @@ namespace PubgCompanion.Tests
 			Assert.Contains("[erangel]", screen);
 			Assert.Contains("[miramar]", screen);
 			Assert.Contains("Use online map", screen);
+		}
+
+		[Fact]
+		public void OnANarrowPageTheMapImagesTakeThePageWidth()
+		{
+			Start();
+			Shown.Layout(new Rectangle(0, 0, 384, 700));
+			Assert.Equal(384, Shown.FindByName<Image>("ErangelImage").WidthRequest);
+			Assert.Equal(162, Shown.FindByName<Image>("MiramarImage").HeightRequest);
 		}
 
 		[Fact]

@@ -1,9 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using PubgCompanion.Core.Controls;
+using Xamarin.Forms;
 using Xunit;
 
 namespace PubgCompanion.Tests
@@ -148,6 +151,13 @@ namespace PubgCompanion.Tests
 			phone.Tap("Settings");
 			Assert.Contains("MID_LOOT_AREAS (0 features), HIGH_LOOT_AREAS (0 features)", phone.Toggle("Loot areas"));
 			phone.Tap("Close");
+			var map = Shown.FindByName<MapsuiMap>("MapsuiMap");
+			Assert.Equal(map.NativeMap.Layers.Skip(1), map.NativeMap.InfoLayers);
+			Assert.Equal(0x53 / 255d, map.BackColor.R, 3);
+			// Another map's tiles replace the old ones below the entries.
+			File.Copy(Path.Combine(MapServer.Stubs, "pubg-map", "erangel.mbtiles"), Path.Combine(DataDir, "erangel.mbtiles"));
+			map.TilesDatabase = "erangel";
+			Assert.Matches(@"map: erangel \(\d+ tiles\), MID_LOOT_AREAS \(0 features\)", phone.Show());
 			Assert.Contains("MID_LOOT_AREAS (0 features), HIGH_LOOT_AREAS (0 features)", Start().Tap("Miramar"));
 		}
 	}

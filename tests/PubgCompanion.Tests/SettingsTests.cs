@@ -20,6 +20,9 @@ namespace PubgCompanion.Tests
 			Assert.Contains("Enter a value from 35 to 600 seconds.", phone.Tap("First alert (seconds left)"));
 			Assert.DoesNotContain("[Accept]", phone.Type("input", "601"));
 			Assert.DoesNotContain("[Accept]", phone.Type("input", "30"));
+			var screen = phone.Type("input", "99999999999");
+			Assert.DoesNotContain("the app failed", screen);
+			Assert.DoesNotContain("[Accept]", screen);
 			phone.Type("input", "120");
 			Assert.Contains("First alert (seconds left) (120)", phone.Tap("Accept"));
 			Assert.Contains("[ ] Vibrate", phone.Toggle("Vibrate"));
@@ -28,7 +31,7 @@ namespace PubgCompanion.Tests
 
 			phone = Start();
 			Assert.Contains("- Einstellungen", phone.Menu());
-			var screen = phone.Tap("Einstellungen");
+			screen = phone.Tap("Einstellungen");
 			Assert.Contains("Erster Alarm (Sekunden übrig) (120)", screen);
 			Assert.Contains("[ ] Vibrieren", screen);
 		}

@@ -1,5 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using PubgCompanion.Core.Controls;
+using PubgCompanion.Core.Model.Data;
+using Xamarin.Forms;
 using Xunit;
 
 namespace PubgCompanion.Tests
@@ -30,7 +37,7 @@ namespace PubgCompanion.Tests
 		}
 
 		[Fact]
-		public void HoldingPlusRepeatsFasterAndFaster()
+		public void HoldingPlusRepeatsFasterAndFasterAndTheNextStartCountsTheFullPhaseAgain()
 		{
 			var phone = Start();
 			phone.Menu();
@@ -38,6 +45,55 @@ namespace PubgCompanion.Tests
 			phone.Tap("Start");
 			Assert.InRange(ShownTime(phone.Hold("+", 3)), TimeSpan.FromSeconds(150), TimeSpan.FromSeconds(600));
 			phone.Tap("Reset");
+			Assert.InRange(ShownTime(phone.Tap("Start")), TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(120));
+			phone.Tap("Reset");
+		}
+
+		[Fact]
+		public void APressRepeatsOnlyWhileHeldAndANewerPressEndsTheRepeatsOfTheOldOne()
+		{
+			var phone = Start();
+			var clock = Stopwatch.StartNew();
+			var fired = new List<TimeSpan>();
+			var button = new LongpressButton { Command = new Command(() => fired.Add(clock.Elapsed)) };
+
+			button.OnPressStarted();
+			System.Threading.Thread.Sleep(100);
+			button.OnPressEnded();
+			phone.Wait(1);
+			Assert.Empty(fired);
+
+			button.OnPressStarted();
+			button.OnPressEnded();
+			button.OnPressStarted();
+			phone.Wait(1);
+			button.OnPressEnded();
+			phone.Wait(0.5);
+			Assert.True(fired.Count > 2);
+			// One loop repeats at least 31 ms apart; a second loop beside it would fire at the same moments.
+			Assert.All(fired.Zip(fired.Skip(1), (a, b) => b - a), gap => Assert.True(gap >= TimeSpan.FromMilliseconds(20), gap.ToString()));
+		}
+
+		[Fact]
+		public void TheZeroAlertSoundsWhenEachPhaseRunsOutAlsoAfterSecondsWereTakenOff()
+		{
+			foreach (var mark in new[] { "First", "Second", "Third" })
+				Store($"TimerEnable{mark}AlertMark", false);
+			Store("TimerPlaySounds", false);
+			var phone = Start();
+			phone.Menu();
+			phone.Tap("Zone timer");
+			using (var db = new SQLite.SQLiteConnection(Path.Combine(DataDir, "data.db3")))
+			{
+				db.DeleteAll<PlayzoneTiming>();
+				db.Insert(new PlayzoneTiming { Order = 1, Title = "First", TimeInSeconds = 3 });
+				db.Insert(new PlayzoneTiming { Order = 2, Title = "Last", TimeInSeconds = 1 });
+			}
+			phone.Menu();
+			phone.Tap("Zone timer");
+
+			var screens = phone.Tap("Start") + phone.Tap("-") + phone.Wait(3);
+			Assert.Equal(2, Regex.Matches(screens, "notice: vibrating for 1000 ms").Count);
 		}
 
 		[Theory]

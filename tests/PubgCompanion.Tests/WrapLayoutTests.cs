@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using PubgCompanion.Core.Controls;
@@ -31,6 +32,16 @@ namespace PubgCompanion.Tests
 			wrap.Layout(new Rectangle(0, 0, width, height));
 
 			Assert.Equal(places, wrap.Children.SelectMany(c => new[] { c.X, c.Y }).ToArray());
+		}
+
+		[Fact]
+		public void ItemsWrapShowsTheItemsAlreadyInAnObservableCollectionAndFollowsAMove()
+		{
+			Start();
+			var items = new ObservableCollection<string> { "a", "b", "c" };
+			var wrap = new ItemsWrap { ItemTemplate = new DataTemplate(() => new Label()), ItemsSource = items };
+			items.Move(0, 2);
+			Assert.Equal(new[] { "b", "c", "a" }, wrap.Children.Select(c => c.BindingContext).ToArray());
 		}
 	}
 }

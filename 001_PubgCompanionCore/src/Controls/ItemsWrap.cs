@@ -119,12 +119,11 @@ namespace PubgCompanion.Core.Controls
 
 				ObservableSource = (IObservableReadOnlyCollection<object>)wrapper;
 			}
-			else
+
+			// The items already in the source get their views now, followed or not.
+			foreach (var item in ItemsSource)
 			{
-				foreach (var item in ItemsSource)
-				{
-					Children.Add(GetItemView(item));
-				}
+				Children.Add(GetItemView(item));
 			}
 		}
 
@@ -215,7 +214,8 @@ namespace PubgCompanion.Core.Controls
 
 					break;
 				case NotifyCollectionChangedAction.Move:
-					var movedItem = ObservableSource[e.OldStartingIndex];
+					// The moved item already stands at its new index.
+					var movedItem = ObservableSource[e.NewStartingIndex];
 					Children.RemoveAt(e.OldStartingIndex);
 					Children.Insert(e.NewStartingIndex, GetItemView(movedItem));
 					break;

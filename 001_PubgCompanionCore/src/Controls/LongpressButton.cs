@@ -8,8 +8,8 @@ namespace PubgCompanion.Core.Controls
     public class LongpressButton : Button
     {
         /// <summary>
-        /// Captured when the button is constructed so the command runs on that context, not on the
-        /// background task; falls back to a plain context when none is current.
+        /// Captured when the button is constructed so the command and the scale changes run on that
+        /// context, not on the background task; falls back to a plain context when none is current.
         /// </summary>
         SynchronizationContext _context = SynchronizationContext.Current ?? new SynchronizationContext();
         /// <summary>
@@ -17,6 +17,10 @@ namespace PubgCompanion.Core.Controls
         /// </summary>
         bool _cancelAsync = true;
         bool _zoom = false;
+        /// <summary>
+        /// Counts the presses, so a repeat loop ends once a newer press has begun.
+        /// </summary>
+        int _press;
 
         public event EventHandler PressStarted;
         public event EventHandler PressEnded;
@@ -28,6 +32,7 @@ namespace PubgCompanion.Core.Controls
             // Flipped rather than set, so a press start without a matching end turns the loop off
             // again.
             _cancelAsync = !_cancelAsync;
+            var press = ++_press;
             new Task(async () =>
             {
                 // Checked inside the task so a release before the task runs does nothing.
@@ -39,10 +44,11 @@ namespace PubgCompanion.Core.Controls
                 // The first repeat fires half a second after the press.
                 var waitTime = 500;
 
-                while (!_cancelAsync)
+                while (!_cancelAsync && press == _press)
                 {
                     await Task.Delay(waitTime);
-                    if (Command.CanExecute(CommandParameter))
+                    // A release or a newer press during the delay ends this loop without a repeat.
+                    if (!_cancelAsync && press == _press && Command.CanExecute(CommandParameter))
                     {
                         // Send blocks until the command has run, so a slow command also slows the
                         // repeats.
@@ -66,7 +72,7 @@ namespace PubgCompanion.Core.Controls
                 // ends.
                 while (_zoom && Scale < 1.1)
                 {
-                    Scale += 0.025;
+                    _context.Send(obj => Scale += 0.025, null);
                     await Task.Delay(50);
                 }
             }).Start();
@@ -86,7 +92,7 @@ namespace PubgCompanion.Core.Controls
                 // Can stop slightly below 1 because of rounding in the 0.025 steps.
                 while (!_zoom && Scale > 1d)
                 {
-                    Scale -= 0.025;
+                    _context.Send(obj => Scale -= 0.025, null);
                     await Task.Delay(50);
                 }
             }).Start();

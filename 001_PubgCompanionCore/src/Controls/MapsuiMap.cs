@@ -124,11 +124,12 @@ namespace PubgCompanion.Core.Controls
                 if (NativeMap == null)
                     return default(Xamarin.Forms.Color);
 
-                // The native colour channels are scaled by 1/255 before rounding to int.
-                var r = Convert.ToInt32(0.003921569f * NativeMap.BackColor.R);
-                var g = Convert.ToInt32(0.003921569f * NativeMap.BackColor.G);
-                var b = Convert.ToInt32(0.003921569f * NativeMap.BackColor.B);
-                var a = Convert.ToInt32(0.003921569f * NativeMap.BackColor.A);
+                // The native colour channels run from 0 to 255 and are scaled by 1/255 down to the
+                // 0 to 1 range.
+                var r = 0.003921569f * NativeMap.BackColor.R;
+                var g = 0.003921569f * NativeMap.BackColor.G;
+                var b = 0.003921569f * NativeMap.BackColor.B;
+                var a = 0.003921569f * NativeMap.BackColor.A;
 
                 return new Xamarin.Forms.Color(r, g, b, a);
             }
@@ -241,12 +242,13 @@ namespace PubgCompanion.Core.Controls
             allLayers.AddRange(GenerateIconLayers(entries, "high_car_spawns"));
             allLayers.AddRange(GenerateIconLayers(entries, "high_gun_loot"));
 
-            // Index 0 holds the tile layer added in OnTilesDatabaseChanged, so everything after it
-            // is removed and rebuilt. This relies on the tile layer being added before any
-            // overlay.
-            while (NativeMap.Layers.Count > 1)
+            // Every overlay of the last build is registered for info queries and the tile layer is
+            // not, so the overlays are removed from both lists and rebuilt, wherever the tile layer
+            // stands.
+            foreach (var layer in NativeMap.InfoLayers.ToList())
             {
-                NativeMap.Layers.Remove(NativeMap.Layers[1]);
+                NativeMap.Layers.Remove(layer);
+                NativeMap.InfoLayers.Remove(layer);
             }
 
             // Layers draw in list order, so zones are at the bottom, labels above them and spawn
@@ -321,7 +323,10 @@ namespace PubgCompanion.Core.Controls
                 // The tile memory cache is bounded between 64 and 128 tiles.
                 tileLayer.MemoryCache.MaxTiles = 128;
                 tileLayer.MemoryCache.MinTiles = 64;
-                mapsuiMap.NativeMap.Layers.Add(tileLayer);
+                // The new tile layer replaces the old one at the bottom, below the overlays.
+                if (mapsuiMap.NativeMap.Layers.FirstOrDefault() is TileLayer oldTileLayer)
+                    mapsuiMap.NativeMap.Layers.Remove(oldTileLayer);
+                mapsuiMap.NativeMap.Layers.Insert(0, tileLayer);
                 // The tile layer brings the resolutions, so the zoom limits derived from them are
                 // re-announced, the minimum first, as a slider needs it below its maximum.
                 mapsuiMap.OnPropertyChanged(nameof(MinimumZoomLevel));

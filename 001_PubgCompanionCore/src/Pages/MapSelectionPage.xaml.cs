@@ -46,12 +46,12 @@ namespace PubgCompanion.Core.Pages
             }
             else
             {
-                // On narrow screens the height scales with the page width, e.g. a 384-wide page
-                // gives 384/512*216 = 162.
+                // On narrow screens the images take the page width and the height scales with it,
+                // e.g. a 384-wide page gives 384 by 384/512*216 = 162.
                 var newHeight = (width / maxWidth) * 216;
-                ErangelImage.WidthRequest = maxWidth;
+                ErangelImage.WidthRequest = width;
                 ErangelImage.HeightRequest = newHeight;
-                MiramarImage.WidthRequest = maxWidth;
+                MiramarImage.WidthRequest = width;
                 MiramarImage.HeightRequest = newHeight;
             }
         }

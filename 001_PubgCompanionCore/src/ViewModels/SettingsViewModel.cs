@@ -352,10 +352,8 @@ namespace PubgCompanion.Core.ViewModels
                         args.IsValid = false;
                         return;
                     }
-                    // Convert.ToInt32 throws on text that is not a valid Int32, such as a value
-                    // too large for it.
-                    var value = Convert.ToInt32(args.Value);
-                    args.IsValid = value >= firstTime && value <= secondTime;
+                    // Text that is not a valid Int32, such as a value too large for it, is invalid.
+                    args.IsValid = int.TryParse(args.Value, out var value) && value >= firstTime && value <= secondTime;
                 };
                 _userDialogs.Prompt(promptConfig);
             }

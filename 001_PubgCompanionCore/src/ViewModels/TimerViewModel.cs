@@ -207,20 +207,8 @@ namespace PubgCompanion.Core.ViewModels
                             break;
                         }
 
-                        // Elapsed time is measured from the start of the whole run but compared
-                        // with the first phase's length. On the first phase elapsed is near 0, so
-                        // this fires only from the second phase on, provided the first length is
-                        // above 0.
-                        if (this._appSettings.TimerEnableZeroAlertMark)
-                        {
-                            var currentTimingSpan = DateTime.Now - this._startTime;
-                            if (currentTimingSpan.TotalSeconds >= this._timings.First().TimeInSeconds)
-                            {
-                                this.InvokeNotification();
-                            }
-                        }
-
                         this.ActiveTiming = timing;
+                        var timeInSeconds = timing.TimeInSeconds;
 
                         // A mark starts as "already played" when it is disabled or lies beyond
                         // the phase length. For example, a 45 s phase with a 60 s mark never
@@ -246,8 +234,8 @@ namespace PubgCompanion.Core.ViewModels
 
                             var currentTarget = this._targetTime - DateTime.Now;
                             // Keeps Progress at or below 1 after seconds were added. The new
-                            // length is stored in the shared timing object, so it carries over to
-                            // later starts. The alert flags are recomputed for that length.
+                            // length is stored in the shared timing object until the phase ends.
+                            // The alert flags are recomputed for that length.
                             if (currentTarget.TotalSeconds > this.ActiveTiming.TimeInSeconds)
                             {
                                 this.ActiveTiming.TimeInSeconds = currentTarget.TotalSeconds;
@@ -290,6 +278,16 @@ namespace PubgCompanion.Core.ViewModels
                             // A 10 ms poll sets both how smooth the display is and how quickly
                             // cancellation takes effect.
                             await Task.Delay(10);
+                        }
+
+                        // Later starts count the phase down from its own length again.
+                        timing.TimeInSeconds = timeInSeconds;
+
+                        // A phase that ran down to zero, not one ended by a reset or by leaving
+                        // the view, alerts when the zero alert is on.
+                        if (this._appSettings.TimerEnableZeroAlertMark && !this._cancelAsyncThread)
+                        {
+                            this.InvokeNotification();
                         }
                     }
                 }
