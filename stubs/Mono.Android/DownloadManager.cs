@@ -178,6 +178,11 @@ namespace Android.App
 			public long GetLong(int columnIndex) => _rows[_position][columnIndex];
 
 			public string GetString(int columnIndex) => _rows[_position][columnIndex].ToString();
+
+			/// <summary>
+			/// Releases the rows; a closed cursor can't be read.
+			/// </summary>
+			public void Close() => _rows.Clear();
 		}
 	}
 
@@ -204,6 +209,7 @@ namespace Android.Database
 		int GetInt(int columnIndex);
 		long GetLong(int columnIndex);
 		string GetString(int columnIndex);
+		void Close();
 	}
 }
 

@@ -157,6 +157,8 @@ namespace PubgCompanion.Droid.DependencyServices
                             
                     }
 
+                    // Each pass opens its own cursor, so it is closed before the next.
+                    cursor.Close();
                     await Task.Delay(250);
                 }
                 
