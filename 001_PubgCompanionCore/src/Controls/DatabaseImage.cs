@@ -89,10 +89,12 @@ namespace PubgCompanion.Core.Controls
 
                         if (imageData?.Data != null)
                         {
-                            // Any posted update from an earlier, slower load can land after a
-                            // newer one, because nothing cancels or orders loads.
                             image._context.Post(c =>
                             {
+                                // A newer source replaced this one while it loaded.
+                                if (image.DatabaseSource != targetSource)
+                                    return;
+
                                 // A new stream is created each time the factory is called, because
                                 // the framework may read the source more than once.
                                 image.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(imageData.Data));
@@ -114,6 +116,10 @@ namespace PubgCompanion.Core.Controls
                         {
                             image._context.Post(c =>
                             {
+                                // A newer source replaced this one while it loaded.
+                                if (image.DatabaseSource != targetSource)
+                                    return;
+
                                 image.Source = null;
 
                                 if (image.ResetImageSizeOnNull)
@@ -128,6 +134,10 @@ namespace PubgCompanion.Core.Controls
                     {
                         image._context.Post(c =>
                         {
+                            // A newer source replaced this one while it loaded.
+                            if (image.DatabaseSource != targetSource)
+                                return;
+
                             image.Source = null;
 
                             if (image.ResetImageSizeOnNull)

@@ -119,6 +119,10 @@ namespace PubgCompanion.Core.Controls
 
 				ObservableSource = (IObservableReadOnlyCollection<object>)wrapper;
 			}
+			else
+			{
+				ObservableSource = null;
+			}
 
 			// The items already in the source get their views now, followed or not.
 			foreach (var item in ItemsSource)

@@ -31,6 +31,8 @@ namespace PubgCompanion.Core.Controls
     {
         private const string ICON_BASE_PATH = "PubgCompanion.Core.Images.";
 
+        private static readonly Dictionary<string, int> BitmapIds = new Dictionary<string, int>();
+
         public static readonly BindableProperty TilesDatabaseProperty = BindableProperty.Create(nameof(TilesDatabase), typeof(string), typeof(MapsuiMap), defaultValue: null,
             defaultBindingMode: BindingMode.OneWay, validateValue: null, propertyChanged: OnTilesDatabaseChanged, propertyChanging: null, coerceValue: null, defaultValueCreator: null);
 
@@ -213,8 +215,15 @@ namespace PubgCompanion.Core.Controls
 
         public void UpdateIconLayers()
         {
-            // With no markers the method returns before touching the map, so any overlay layers
-            // already present stay as they are.
+            // Every overlay of the last build is registered for info queries and the tile layer is
+            // not, so the overlays are removed from both lists, wherever the tile layer stands; with
+            // no markers the method then returns.
+            foreach (var layer in NativeMap.InfoLayers.ToList())
+            {
+                NativeMap.Layers.Remove(layer);
+                NativeMap.InfoLayers.Remove(layer);
+            }
+
             if (MapMarker == null || !MapMarker.Any())
                 return;
 
@@ -241,15 +250,6 @@ namespace PubgCompanion.Core.Controls
             allLayers.AddRange(GenerateIconLayers(entries, "car_spawns"));
             allLayers.AddRange(GenerateIconLayers(entries, "high_car_spawns"));
             allLayers.AddRange(GenerateIconLayers(entries, "high_gun_loot"));
-
-            // Every overlay of the last build is registered for info queries and the tile layer is
-            // not, so the overlays are removed from both lists and rebuilt, wherever the tile layer
-            // stands.
-            foreach (var layer in NativeMap.InfoLayers.ToList())
-            {
-                NativeMap.Layers.Remove(layer);
-                NativeMap.InfoLayers.Remove(layer);
-            }
 
             // Layers draw in list order, so zones are at the bottom, labels above them and spawn
             // icons on top. Each layer is also registered for info queries so taps can reach its
@@ -302,6 +302,8 @@ namespace PubgCompanion.Core.Controls
                     else if (currentZoom > MaximumZoomLevel)
                     {
                         currentZoom = MaximumZoomLevel;
+                        NativeMap.NavigateTo(currentZoom * -1);
+                        NativeMap.ViewChanged(true);
                     }
 
                     ZoomChanged?.Invoke(this, currentZoom);
@@ -315,9 +317,9 @@ namespace PubgCompanion.Core.Controls
 
         private static void OnTilesDatabaseChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            if (bindable is MapsuiMap mapsuiMap)
+            // A null database name leaves the map as it is.
+            if (bindable is MapsuiMap mapsuiMap && newvalue != null)
             {
-                // newvalue is dereferenced, so a null database name throws here.
                 var tileLayer = mapsuiMap.GetTileLayer(newvalue.ToString());
                 tileLayer.Attribution = null;
                 // The tile memory cache is bounded between 64 and 128 tiles.
@@ -550,10 +552,13 @@ namespace PubgCompanion.Core.Controls
         private SymbolStyle GetSymbolStyle(string type)
         {
             // The resource name is built from the type, for example
-            // PubgCompanion.Core.Images.boat_spawns.png. A bitmap is registered each time this
-            // runs, which happens once per icon layer on every rebuild.
-            Stream markerStream = typeof(MvxApp).GetTypeInfo().Assembly.GetManifestResourceStream($"{ICON_BASE_PATH}{type}.png");
-            var bitmapId = BitmapRegistry.Instance.Register(markerStream);
+            // PubgCompanion.Core.Images.boat_spawns.png. Its bitmap is registered once and reused by
+            // every rebuild.
+            if (!BitmapIds.TryGetValue(type, out var bitmapId))
+            {
+                Stream markerStream = typeof(MvxApp).GetTypeInfo().Assembly.GetManifestResourceStream($"{ICON_BASE_PATH}{type}.png");
+                BitmapIds[type] = bitmapId = BitmapRegistry.Instance.Register(markerStream);
+            }
 
             return new SymbolStyle
             {

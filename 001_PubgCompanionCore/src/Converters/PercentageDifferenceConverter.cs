@@ -15,8 +15,9 @@ namespace PubgCompanion.Core.Converters
             {
                 if (float.IsInfinity(floatValue))
                 {
-                    // Either infinity is replaced by this finite value before formatting.
-                    floatValue = 9999.99f;
+                    // Either infinity is replaced by this finite value, keeping its sign, before
+                    // formatting.
+                    floatValue = float.IsNegativeInfinity(floatValue) ? -9999.99f : 9999.99f;
                 }
 
                 var trend = "◄ ►";

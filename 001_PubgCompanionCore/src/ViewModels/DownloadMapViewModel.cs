@@ -173,7 +173,8 @@ namespace PubgCompanion.Core.ViewModels {
 					_downloadService.StartDownload (basePath, _databaseService.GetDatabasePath (Database.Map, _mapIdentifier));
 
 					RaisePropertyChanged ("AllowMapDownload");
-				} catch (Exception) {
+				} catch (Exception exception) {
+					_messenger.Publish (new ErrorMessage (this, exception.Message, exception));
 					RaisePropertyChanged ("AllowMapDownload");
 				}
 			}

@@ -208,8 +208,12 @@ namespace PubgCompanion.Core.ViewModels
 
         private void OnHideMapSettingsCommandExecute()
         {
-            // Stored settings are written only when the popup closes, not on each toggle.
-            _appSettings.MapSettings = JsonConvert.SerializeObject(MapSettings);
+            // Stored settings are written only when the popup closes, not on each toggle. This map's
+            // keys are merged into them, so the keys of other maps keep their values.
+            var storedSettings = JsonConvert.DeserializeObject<Dictionary<string, bool>>(_appSettings.MapSettings);
+            foreach (var pair in MapSettings)
+                storedSettings[pair.Key] = pair.Value;
+            _appSettings.MapSettings = JsonConvert.SerializeObject(storedSettings);
             ShowMapSettingsPopup = false;
         }
 

@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SQLite;
+using System.Linq;
 
 namespace PubgCompanion.Core.Model.Data
 {
@@ -55,12 +57,12 @@ namespace PubgCompanion.Core.Model.Data
     public bool HasCastTime => this.CastTime > 0;
 
     /// <summary>
-    /// Case-insensitive match over the serialized properties, including numbers such as capacity
-    /// and cast time. An empty filter matches all.
+    /// Case-insensitive match over the serialized property values, including numbers such as
+    /// capacity and cast time. An empty filter matches all.
     /// </summary>
     public bool DoesMatch(string filter)
     {
-      return string.IsNullOrEmpty(filter) || JsonConvert.SerializeObject(this).ToLower().Contains(filter.ToLower());
+      return string.IsNullOrEmpty(filter) || JObject.FromObject(this).PropertyValues().Any(v => v.ToString(Formatting.None).ToLower().Contains(filter.ToLower()));
     }
   }
 }

@@ -1,6 +1,8 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;
+using System.Linq;
 
 namespace PubgCompanion.Core.Model.Data
 {
@@ -37,8 +39,9 @@ namespace PubgCompanion.Core.Model.Data
       if (!String.IsNullOrEmpty(filter) && filter.ToLower().Trim() == "!done")
         return this.IsDone;
 
-      // All other filters do a substring search over the serialized object, which includes IsDone.
-      return String.IsNullOrEmpty(filter) || JsonConvert.SerializeObject(this).ToLower().Contains(filter.ToLower());
+      // All other filters do a substring search over the serialized property values, which include
+      // IsDone.
+      return String.IsNullOrEmpty(filter) || JObject.FromObject(this).PropertyValues().Any(v => v.ToString(Formatting.None).ToLower().Contains(filter.ToLower()));
     }
 
     public virtual void OnPropertyChanged(string propertyName)

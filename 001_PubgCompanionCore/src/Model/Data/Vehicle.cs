@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SQLite;
+using System.Linq;
 
 namespace PubgCompanion.Core.Model.Data
 {
@@ -55,7 +57,7 @@ namespace PubgCompanion.Core.Model.Data
     /// </summary>
     public bool DoesMatch(string filter)
     {
-      return string.IsNullOrEmpty(filter) || JsonConvert.SerializeObject(this).ToLower().Contains(filter.ToLower());
+      return string.IsNullOrEmpty(filter) || JObject.FromObject(this).PropertyValues().Any(v => v.ToString(Formatting.None).ToLower().Contains(filter.ToLower()));
     }
   }
 }

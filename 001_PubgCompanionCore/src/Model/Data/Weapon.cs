@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SQLite;
 
 namespace PubgCompanion.Core.Model.Data
@@ -629,16 +631,16 @@ namespace PubgCompanion.Core.Model.Data
         #region Public Functions
 
         /// <summary>
-        /// Matches when the filter occurs anywhere in the JSON form, compared case-insensitively
-        /// through lower-casing. Properties marked JsonIgnore, including CompareTo, are left out,
-        /// which also avoids serializing the partner weapon. A null or empty filter matches
-        /// everything.
+        /// Matches when the filter occurs in a property value of the JSON form, compared
+        /// case-insensitively through lower-casing. Properties marked JsonIgnore, including
+        /// CompareTo, are left out, which also avoids serializing the partner weapon. A null or
+        /// empty filter matches everything.
         /// </summary>
         public bool DoesMatch(string filter)
         {
             // Getters run during serialization, so translated texts are what get searched, not the
             // stored keys.
-            return string.IsNullOrEmpty(filter) || JsonConvert.SerializeObject(this).ToLower().Contains(filter.ToLower());
+            return string.IsNullOrEmpty(filter) || JObject.FromObject(this).PropertyValues().Any(v => v.ToString(Formatting.None).ToLower().Contains(filter.ToLower()));
         }
 
         #endregion
