@@ -92,7 +92,7 @@ namespace PubgCompanion.Tests
 			phone.Menu();
 			phone.Tap("Zone timer");
 
-			var screens = phone.Tap("Start") + phone.Tap("-") + phone.Wait(3);
+			var screens = phone.Tap("Start") + phone.Tap("-") + phone.Wait(4);
 			Assert.Equal(2, Regex.Matches(screens, "notice: vibrating for 1000 ms").Count);
 		}
 
