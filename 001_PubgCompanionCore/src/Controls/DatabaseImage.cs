@@ -85,7 +85,7 @@ namespace PubgCompanion.Core.Controls
                 {
                     if (!string.IsNullOrEmpty(targetSource?.Trim()))
                     {
-                        var imageData = Mvx.Resolve<IImageDatabaseRepository>().GetFirstMatchingdataEntry(e => e.Name == targetSource);
+                        var imageData = Mvx.Resolve<IImageDatabaseRepository>().GetFirstMatchingDataEntry(e => e.Name == targetSource);
 
                         if (imageData?.Data != null)
                         {

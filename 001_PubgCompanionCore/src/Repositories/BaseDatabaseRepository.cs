@@ -78,7 +78,7 @@ namespace PubgCompanion.Core.Repositories
 		/// <summary>
 		/// Returns null when no row matches instead of throwing.
 		/// </summary>
-		public virtual T GetFirstMatchingdataEntry(System.Linq.Expressions.Expression<Func<T, bool>> predExpr)
+		public virtual T GetFirstMatchingDataEntry(System.Linq.Expressions.Expression<Func<T, bool>> predExpr)
 		{
 			using (var c = GetConnection())
 				return c.Table<T>()?.FirstOrDefault(predExpr);

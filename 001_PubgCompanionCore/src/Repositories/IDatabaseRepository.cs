@@ -20,7 +20,7 @@ namespace PubgCompanion.Core.Repositories
         /// <summary>
         /// The predicate is an expression so it can be turned into SQL rather than run in memory.
         /// </summary>
-        T GetFirstMatchingdataEntry(Expression<System.Func<T, bool>> predExpr);
+        T GetFirstMatchingDataEntry(Expression<System.Func<T, bool>> predExpr);
 
         /// <summary>
         /// The returned int is the number of rows affected, as SQLite-net reports it.
