@@ -25,14 +25,14 @@ namespace PubgCompanion.Core.DependencyServices
     }
 
     /// <summary>
-    /// Despite its name, this is a handler delegate; success is false when errorMessage is set.
+    /// success is false when errorMessage is set.
     /// </summary>
-    public delegate void DownloadFinishedEventArgs(object sender, bool success, string errorMessage = null);       //EventArgs are useless because of Android bindings (pre Java 1.9)
+    public delegate void DownloadFinishedEventHandler(object sender, bool success, string errorMessage = null);       //EventArgs are useless because of Android bindings (pre Java 1.9)
 
     /// <summary>
     /// progress is taken together with the byte counts bytesReceived and totalBytes.
     /// </summary>
-    public delegate void DownloadProgressChangedEventArgs(object sender, double progress, long bytesReceived, long totalBytes);       //EventArgs are useless because of Android bindings (pre Java 1.9)
+    public delegate void DownloadProgressChangedEventHandler(object sender, double progress, long bytesReceived, long totalBytes);       //EventArgs are useless because of Android bindings (pre Java 1.9)
 
     /// <summary>
     /// Platform-side downloader; raises progress events and then one finished event for each
@@ -40,8 +40,8 @@ namespace PubgCompanion.Core.DependencyServices
     /// </summary>
     public interface IFileDownloadService
     {
-        event DownloadProgressChangedEventArgs DownloadProgressChanged;
-        event DownloadFinishedEventArgs DownloadFinished;
+        event DownloadProgressChangedEventHandler DownloadProgressChanged;
+        event DownloadFinishedEventHandler DownloadFinished;
 
         bool IsRunning { get; }
 

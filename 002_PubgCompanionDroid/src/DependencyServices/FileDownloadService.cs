@@ -38,9 +38,9 @@ namespace PubgCompanion.Droid.DependencyServices
         internal static readonly string DownloadTitle = CrossCurrentActivity.Current.Activity.Resources.GetText(Resource.String.download_title);
 
 
-        public event DownloadProgressChangedEventArgs DownloadProgressChanged;
+        public event DownloadProgressChangedEventHandler DownloadProgressChanged;
 
-        public event DownloadFinishedEventArgs DownloadFinished;
+        public event DownloadFinishedEventHandler DownloadFinished;
 
 
         public bool IsRunning { get; private set; }
