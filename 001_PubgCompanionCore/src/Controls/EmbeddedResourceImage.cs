@@ -5,7 +5,7 @@ namespace PubgCompanion.Core.Controls
 {
     /// <summary>
     /// Image taken from an embedded resource. The resource path is resolved against the assembly of
-    /// DissolutionLibraryType.
+    /// ResolvingLibraryType.
     /// </summary>
     public class EmbeddedResourceImage : Image
     {
@@ -38,21 +38,21 @@ namespace PubgCompanion.Core.Controls
             }
         }
 
-        public Type DissolutionLibraryType
+        public Type ResolvingLibraryType
         {
             get
             {
-                return (Type)GetValue(DissolutionLibraryTypeProperty);
+                return (Type)GetValue(ResolvingLibraryTypeProperty);
             }
             set
             {
-                if (Equals(DissolutionLibraryType, value))
+                if (Equals(ResolvingLibraryType, value))
                 {
                     return;
                 }
 
-                SetValue(DissolutionLibraryTypeProperty, value);
-                OnPropertyChanged(nameof(DissolutionLibraryType));
+                SetValue(ResolvingLibraryTypeProperty, value);
+                OnPropertyChanged(nameof(ResolvingLibraryType));
             }
         }
 
@@ -65,29 +65,29 @@ namespace PubgCompanion.Core.Controls
         /// changes. While one of them is still unset, the source is cleared, so the order in which
         /// XAML sets them does not matter.
         /// </summary>
-        private static void ImportantPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
+        private static void SourcePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            if (!((bindable as EmbeddedResourceImage) is EmbeddedResourceImage embeddedResourceImage))
+            if (!(bindable is EmbeddedResourceImage embeddedResourceImage))
             {
                 return;
             }
 
             // An empty path or a missing assembly type gives no image instead of a failed resource
             // lookup.
-            if (string.IsNullOrEmpty(embeddedResourceImage?.EmbeddedResourcePath) || embeddedResourceImage.DissolutionLibraryType == null)
+            if (string.IsNullOrEmpty(embeddedResourceImage?.EmbeddedResourcePath) || embeddedResourceImage.ResolvingLibraryType == null)
             {
                 embeddedResourceImage.Source = null;
                 return;
             }
 
-            embeddedResourceImage.Source = ImageSource.FromResource(embeddedResourceImage.EmbeddedResourcePath, embeddedResourceImage.DissolutionLibraryType);
+            embeddedResourceImage.Source = ImageSource.FromResource(embeddedResourceImage.EmbeddedResourcePath, embeddedResourceImage.ResolvingLibraryType);
         }
         #endregion
 
         #region Variables
 
-        public static readonly BindableProperty EmbeddedResourcePathProperty = BindableProperty.Create(nameof(EmbeddedResourcePath), typeof(string), typeof(EmbeddedResourceImage), null, BindingMode.OneWay, null, ImportantPropertyChanged);
-        public static readonly BindableProperty DissolutionLibraryTypeProperty = BindableProperty.Create(nameof(DissolutionLibraryType), typeof(Type), typeof(EmbeddedResourceImage), null, BindingMode.OneWay, null, ImportantPropertyChanged);
+        public static readonly BindableProperty EmbeddedResourcePathProperty = BindableProperty.Create(nameof(EmbeddedResourcePath), typeof(string), typeof(EmbeddedResourceImage), null, BindingMode.OneWay, null, SourcePropertyChanged);
+        public static readonly BindableProperty ResolvingLibraryTypeProperty = BindableProperty.Create(nameof(ResolvingLibraryType), typeof(Type), typeof(EmbeddedResourceImage), null, BindingMode.OneWay, null, SourcePropertyChanged);
 
 
         #endregion
