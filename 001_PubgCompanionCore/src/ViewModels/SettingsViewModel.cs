@@ -287,8 +287,8 @@ namespace PubgCompanion.Core.ViewModels
 
             // Defaults bound the prompt when one neighbour does not exist: the first mark has no
             // upper neighbour (cap 600) and the third has no lower one (floor 5).
-            int firstTime = 5;
-            int secondTime = 600;
+            int minimumTime = 5;
+            int maximumTime = 600;
             switch (time)
             {
                 case "First":
@@ -296,7 +296,7 @@ namespace PubgCompanion.Core.ViewModels
                         promptConfig.Title = AppResources.ViewCell_ChooseTimerFirstTime;
                         // Marks keep at least 5 apart in the order first > second > third; for
                         // example with the second mark at 120 the first must be at least 125.
-                        firstTime = this.Settings.TimerSecondAlertMark + 5;
+                        minimumTime = this.Settings.TimerSecondAlertMark + 5;
                         promptConfig.OnAction = result =>
                         {
                             if (result.Ok)
@@ -311,8 +311,8 @@ namespace PubgCompanion.Core.ViewModels
                     {
                         promptConfig.Title = AppResources.ViewCell_ChooseTimerSecondTime;
                         // With third at 30 and first at 300, the second may range from 35 to 295.
-                        firstTime = this.Settings.TimerThirdAlertMark + 5;
-                        secondTime = this.Settings.TimerFirstAlertMark - 5;
+                        minimumTime = this.Settings.TimerThirdAlertMark + 5;
+                        maximumTime = this.Settings.TimerFirstAlertMark - 5;
                         promptConfig.OnAction = result =>
                         {
                             if (result.Ok)
@@ -326,7 +326,7 @@ namespace PubgCompanion.Core.ViewModels
                 case "Third":
                     {
                         promptConfig.Title = AppResources.ViewCell_ChooseTimerThirdTime;
-                        secondTime = this.Settings.TimerSecondAlertMark - 5;
+                        maximumTime = this.Settings.TimerSecondAlertMark - 5;
                         promptConfig.OnAction = result =>
                         {
                             if (result.Ok)
@@ -342,7 +342,7 @@ namespace PubgCompanion.Core.ViewModels
             // An unknown time parameter leaves the title empty, so no prompt is shown.
             if (!string.IsNullOrEmpty(promptConfig.Title))
             {
-                promptConfig.Message = string.Format(AppResources.SettingsViewModel_ChooseTimerTimeCommand_AlertMessage, firstTime, secondTime);
+                promptConfig.Message = string.Format(AppResources.SettingsViewModel_ChooseTimerTimeCommand_AlertMessage, minimumTime, maximumTime);
 
                 promptConfig.OnTextChanged = args =>
                 {
@@ -353,7 +353,7 @@ namespace PubgCompanion.Core.ViewModels
                         return;
                     }
                     // Text that is not a valid Int32, such as a value too large for it, is invalid.
-                    args.IsValid = int.TryParse(args.Value, out var value) && value >= firstTime && value <= secondTime;
+                    args.IsValid = int.TryParse(args.Value, out var value) && value >= minimumTime && value <= maximumTime;
                 };
                 _userDialogs.Prompt(promptConfig);
             }
