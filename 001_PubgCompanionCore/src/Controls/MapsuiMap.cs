@@ -333,10 +333,9 @@ namespace PubgCompanion.Core.Controls
                 // re-announced, the minimum first, as a slider needs it below its maximum.
                 mapsuiMap.OnPropertyChanged(nameof(MinimumZoomLevel));
                 mapsuiMap.OnPropertyChanged(nameof(MaximumZoomLevel));
-                var res = mapsuiMap.NativeMap.Resolutions;
                 // The map starts at the second resolution (index 1) divided by 1.75. With fewer
                 // than two resolutions, the last one is used instead.
-                mapsuiMap.NativeMap.NavigateTo(GetMaxVisibleResolution(res, true, 1) / 1.75);
+                mapsuiMap.NativeMap.NavigateTo(GetMaxVisibleResolution(mapsuiMap.NativeMap.Resolutions, true, 1) / 1.75);
             }
         }
 
@@ -536,14 +535,14 @@ namespace PubgCompanion.Core.Controls
 
             foreach (var entry in entries.Where(e => e.Type == type))
             {
-                var lblFeature = new Feature
+                var iconFeature = new Feature
                 {
                     Geometry = new Mapsui.Geometries.Point(entry.Longitude, entry.Latitude),
                     ["Entry"] = entry,
                     ["Type"] = type
                 };
 
-                result.Add(lblFeature);
+                result.Add(iconFeature);
             }
 
             return result;

@@ -35,8 +35,7 @@ namespace PubgCompanion.Core.ViewModels
         /// </summary>
         protected override IEnumerable<WeaponGroup> GroupData(IEnumerable<Weapon> data)
         {
-            var groupedData = data.GroupBy(d => d.Category);
-            foreach (var group in groupedData)
+            foreach (var group in data.GroupBy(d => d.Category))
             {
                 var collection = new WeaponGroup();
                 foreach (var item in group)
