@@ -91,7 +91,7 @@ namespace PubgCompanion.Core.Pages
         {
             // Reuses the XAML markup extension from code, passing a null service provider, so it
             // gets no XAML context.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace PubgCompanion.Droid.Renderer
             // draws the image centred at its own size, with no scaling.
             var cell = (LinearLayout)base.GetCellCore(item, convertView, parent, context);
 
-            ((ImageView)((LinearLayout)cell).GetChildAt(0)).SetScaleType(ImageView.ScaleType.Center);
+            ((ImageView)cell.GetChildAt(0)).SetScaleType(ImageView.ScaleType.Center);
             return cell;
         }
     }

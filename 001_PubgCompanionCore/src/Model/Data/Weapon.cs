@@ -177,7 +177,7 @@ namespace PubgCompanion.Core.Model.Data
                     return 0;
                 }
 
-                return ((float)Damage / (float)CompareTo.Damage) * 100 - 100;
+                return ((float)Damage / CompareTo.Damage) * 100 - 100;
             }
         }
 
@@ -241,7 +241,7 @@ namespace PubgCompanion.Core.Model.Data
                     return 0;
                 }
 
-                return ((float)Range / (float)CompareTo.Range) * 100 - 100;
+                return ((float)Range / CompareTo.Range) * 100 - 100;
             }
         }
 
@@ -333,7 +333,7 @@ namespace PubgCompanion.Core.Model.Data
                     return 0;
                 }
 
-                return ((float)Capacity / (float)CompareTo.Capacity) * 100 - 100;
+                return ((float)Capacity / CompareTo.Capacity) * 100 - 100;
             }
         }
 
@@ -395,7 +395,7 @@ namespace PubgCompanion.Core.Model.Data
                     return 0;
                 }
 
-                return ((float)MagazineSize / (float)CompareTo.MagazineSize) * 100 - 100;
+                return ((float)MagazineSize / CompareTo.MagazineSize) * 100 - 100;
             }
         }
 
@@ -457,7 +457,7 @@ namespace PubgCompanion.Core.Model.Data
                     return 0;
                 }
 
-                return ((float)ExMagazineSize / (float)CompareTo.ExMagazineSize) * 100 - 100;
+                return ((float)ExMagazineSize / CompareTo.ExMagazineSize) * 100 - 100;
             }
         }
 
@@ -519,7 +519,7 @@ namespace PubgCompanion.Core.Model.Data
                     return 0;
                 }
 
-                return ((float)AttachmentSlots / (float)CompareTo.AttachmentSlots) * 100 - 100;
+                return ((float)AttachmentSlots / CompareTo.AttachmentSlots) * 100 - 100;
             }
         }
 
