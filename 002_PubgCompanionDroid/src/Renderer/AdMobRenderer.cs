@@ -88,24 +88,24 @@ namespace PubgCompanion.Droid.Renderer
                 // replaces the preset width, and a height over 10 replaces the preset height. The
                 // -1 and -2 placeholders never pass the "> 10" tests. For example, WidthRequest
                 // 320 and an unset HeightRequest give AdSize(320, preset height).
-                int Width = System.Convert.ToInt32(e.NewElement.WidthRequest);
-                int Height = System.Convert.ToInt32(e.NewElement.HeightRequest);
+                int width = System.Convert.ToInt32(e.NewElement.WidthRequest);
+                int height = System.Convert.ToInt32(e.NewElement.HeightRequest);
 
-                if (Width < (50))
+                if (width < 50)
                 {
-                    Width = -1;
+                    width = -1;
                 }
-                if(Height < (10))
+                if (height < 10)
                 {
-                    Height = -2;
+                    height = -2;
                 }
-                if (Width > (10))
+                if (width > 10)
                 {
-                    ad_size = new AdSize(Width, ad_size.Height);
+                    ad_size = new AdSize(width, ad_size.Height);
                 }
-                if (Height > (10))
+                if (height > 10)
                 {
-                    ad_size = new AdSize(ad_size.Width, Height);
+                    ad_size = new AdSize(ad_size.Width, height);
                 }
 
                 // The listener holds the Forms element so that load results can be shown through
@@ -116,10 +116,8 @@ namespace PubgCompanion.Droid.Renderer
                     AdUnitId = AdMobView._AdMobBannerKey,
                     AdListener = new LocalAdListener(e.NewElement),
                 };
-                var requestbuilder = new AdRequest.Builder();
-
                 // Loading starts before SetNativeControl hands the view to Forms.
-                bannerView.LoadAd(requestbuilder.Build());
+                bannerView.LoadAd(new AdRequest.Builder().Build());
                 SetNativeControl(bannerView);
             }
         }
