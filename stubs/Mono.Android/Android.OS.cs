@@ -100,7 +100,8 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
-		Kitkat = 19
+		Kitkat = 19,
+		M = 23
 	}
 
 	public static class Environment

@@ -228,7 +228,7 @@ namespace PubgCompanion.Droid.DependencyServices
         public bool HaveStoragePermission()
         {
             // Below API 23, storage permission is granted at install time.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (Android.App.Application.Context.CheckSelfPermission(Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
