@@ -62,7 +62,7 @@ namespace PubgCompanion.Core.Pages
 
                 UpdateSafeAreaMargins(_deviceInfo);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -84,7 +84,7 @@ namespace PubgCompanion.Core.Pages
                     _subscriptionToken = null;
                 }
             }
-            catch(Exception ex)
+            catch(Exception)
             {
 
             }
